@@ -1,0 +1,32 @@
+using UnityEngine;
+
+/// <summary>
+/// A persistent singleton that survives scene loads and holds the music and effect sources.
+/// </summary>
+public class AudioManager : MonoBehaviour {
+
+    public static AudioManager instance;
+    public AudioSource bgm, sound;
+
+	void Awake () {
+        DontDestroyOnLoad(transform.gameObject);
+        // Each new instance replaces the static reference; any earlier instance is not destroyed
+        // here.
+        instance = this;
+        bgm = transform.Find("Bgm").GetComponent<AudioSource>();
+        sound = transform.Find("SoundEffect").GetComponent<AudioSource>();
+	}
+    public void PlayBgm( AudioClip audio )
+    {
+        print("PlayBgm");
+        bgm.clip = audio;
+        bgm.loop = true;
+        bgm.Play();
+    }
+
+    public void PlaySound( AudioClip audio)
+    {
+        // PlayOneShot lets effects overlap without replacing the source's clip.
+        sound.PlayOneShot(audio);
+    }
+}
