@@ -9,9 +9,13 @@ public class AudioManager : MonoBehaviour {
     public AudioSource bgm, sound;
 
 	void Awake () {
+        // A manager made when its scene loads again gives way to the one already kept.
+        if (instance != null && instance != this)
+        {
+            Destroy(transform.gameObject);
+            return;
+        }
         DontDestroyOnLoad(transform.gameObject);
-        // Each new instance replaces the static reference; any earlier instance is not destroyed
-        // here.
         instance = this;
         bgm = transform.Find("Bgm").GetComponent<AudioSource>();
         sound = transform.Find("SoundEffect").GetComponent<AudioSource>();

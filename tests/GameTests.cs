@@ -235,11 +235,13 @@ public class GameTests
     [Fact]
     public void MusicPlaysOnAcrossScenesAndIsNotStartedAgain()
     {
+        AudioManager kept = AudioManager.instance;
         Do(Start);
         Assert.NotNull(GameObject.Find("/AudioManager/Bgm"));
         Do(Exit);
         Assert.Contains("[/Canvas/MenuPanel/Buttons/Start]", Do(ToMenu));
         Assert.Equal(1, Played("play Bgm"));
+        Assert.Same(kept, AudioManager.instance);
     }
 
     [Theory]
