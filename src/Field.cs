@@ -27,13 +27,13 @@ public class Field : MonoBehaviour {
     Vector3 pointer;
     
     //检查是否能够继续进行游戏
-    private Dictionary<Const.SlidDrect, bool> vaildOp;
+    private Dictionary<Const.SlidDrect, bool> validOp;
 
     void Awake ()
     {
         oldNum = null;
-        vaildOp = new Dictionary<Const.SlidDrect, bool>();
-        vaildOp[Const.SlidDrect.up] = vaildOp[Const.SlidDrect.down] = vaildOp[Const.SlidDrect.left] = vaildOp[Const.SlidDrect.right] = false;
+        validOp = new Dictionary<Const.SlidDrect, bool>();
+        validOp[Const.SlidDrect.up] = validOp[Const.SlidDrect.down] = validOp[Const.SlidDrect.left] = validOp[Const.SlidDrect.right] = false;
         gameStatus = Const.Status.mid;
         InitField();
         InitSliderListenner();
@@ -84,7 +84,7 @@ public class Field : MonoBehaviour {
         AddNum();
     }
     
-    private bool CheckWide( int x, int y )
+    private bool InField( int x, int y )
     {
         if( x >= 0 && x < fieldSize && y >= 0 && y < fieldSize )
         {
@@ -99,7 +99,7 @@ public class Field : MonoBehaviour {
     //更新游戏状态
     public void UpdateGameStatus()
     {
-        vaildOp[Const.SlidDrect.up] = vaildOp[Const.SlidDrect.down] = vaildOp[Const.SlidDrect.left] = vaildOp[Const.SlidDrect.right] = false;
+        validOp[Const.SlidDrect.up] = validOp[Const.SlidDrect.down] = validOp[Const.SlidDrect.left] = validOp[Const.SlidDrect.right] = false;
 
         for( int i = 0; i < fieldSize; i ++ )
         {
@@ -112,15 +112,15 @@ public class Field : MonoBehaviour {
                         // x and y are row and column, so the direction k points toward row or
                         // column index decreasing first.
                         int x = i + dx[k], y = j + dy[k];
-                        if( CheckWide(x,y) && num[x][y] == num[i][j] )
+                        if( InField(x,y) && num[x][y] == num[i][j] )
                         {
-                            vaildOp[ (Const.SlidDrect)k ] = true;
+                            validOp[ (Const.SlidDrect)k ] = true;
                         }
-                        for( ; CheckWide(x,y) ; x += dx[k], y += dy[k] )
+                        for( ; InField(x,y) ; x += dx[k], y += dy[k] )
                         {
                             if ( !st[x][y] )
                             {
-                                vaildOp[ (Const.SlidDrect)k ] = true;
+                                validOp[ (Const.SlidDrect)k ] = true;
                                 break;
                             }
                         }
@@ -129,16 +129,16 @@ public class Field : MonoBehaviour {
             }
         }
         
-        bool L = false;
+        bool canMove = false;
 
-        foreach( KeyValuePair< Const.SlidDrect, bool> item in vaildOp)
+        foreach( KeyValuePair< Const.SlidDrect, bool> item in validOp)
         {
             if (item.Value)
             {
-                L = true;
+                canMove = true;
             }
         }
-        if (!L)
+        if (!canMove)
         {
             gameStatus = Const.Status.over;
             GamePanel.OnExitClick();
@@ -228,7 +228,7 @@ public class Field : MonoBehaviour {
     {
         // Moves that change nothing are rejected here, so no tile spawns and undo is not
         // overwritten.
-        if (direct == Const.SlidDrect.invalid || !vaildOp[direct]) return;
+        if (direct == Const.SlidDrect.invalid || !validOp[direct]) return;
         //保存局面信息
         if ( oldNum == null )
         {
@@ -261,55 +261,55 @@ public class Field : MonoBehaviour {
         // Each direction starts one cell away from the wall it moves toward and walks away from
         // it. Tiles nearer the wall are settled first, so each tile lands against the ones already
         // placed.
-        int xs = 0, xl = 0, xrose = 0, ys = 0, yl = 0, yrose =0;
+        int xs = 0, xl = 0, xstep = 0, ys = 0, yl = 0, ystep =0;
         switch (direct)
         {
             case Const.SlidDrect.up:
                 {
                     xs = 1;
                     xl = fieldSize;
-                    xrose = 1;
+                    xstep = 1;
                     ys = 0;
                     yl = fieldSize;
-                    yrose = 1;
+                    ystep = 1;
                     break;
                 }
             case Const.SlidDrect.down:
                 {
                     xs = fieldSize - 2;
                     xl = -1;
-                    xrose = -1;
+                    xstep = -1;
                     ys = 0;
                     yl = fieldSize;
-                    yrose = 1;
+                    ystep = 1;
                     break;
                 }
             case Const.SlidDrect.left:
                 {
                     xs = 0;
                     xl = fieldSize;
-                    xrose = 1;
+                    xstep = 1;
                     ys = 1;
                     yl = fieldSize;
-                    yrose = 1;
+                    ystep = 1;
                     break;
                 }
             case Const.SlidDrect.right:
                 {
                     xs = 0;
                     xl = fieldSize;
-                    xrose = 1;
+                    xstep = 1;
                     ys = fieldSize - 2;
                     yl = -1;
-                    yrose = -1;
+                    ystep = -1;
                     break;
                 }
         }
         // The outer index i is the column for up/down and the row for left/right; only its start
         // and end change for left/right.
-        for (int i = ys; i !=yl; i+=yrose)
+        for (int i = ys; i !=yl; i+=ystep)
         {
-            for (int g = xs; g != xl; g+=xrose)
+            for (int g = xs; g != xl; g+=xstep)
             {
 
                 //不处理空格子
@@ -321,13 +321,13 @@ public class Field : MonoBehaviour {
                     {
                         // Steps toward the wall to the first occupied cell. If none is found, t
                         // stops on the wall cell itself.
-                        t = g - xrose;
-                        while (!st[t][i] && t != xs - xrose) t = t - xrose;
+                        t = g - xstep;
+                        while (!st[t][i] && t != xs - xstep) t = t - xstep;
                     }
                     else
                     {
-                        t = i - yrose;
-                        while (!st[g][t] && t != ys - yrose) t = t - yrose;
+                        t = i - ystep;
+                        while (!st[g][t] && t != ys - ystep) t = t - ystep;
                     }
                     
                     //获取当前格子数字
@@ -368,8 +368,8 @@ public class Field : MonoBehaviour {
                     {
                         // Blocked by an unequal or already merged tile, so the tile lands on the
                         // cell just behind it.
-                        if (direct == Const.SlidDrect.up || direct == Const.SlidDrect.down) ny += xrose;
-                        else nx += yrose;
+                        if (direct == Const.SlidDrect.up || direct == Const.SlidDrect.down) ny += xstep;
+                        else nx += ystep;
                         // If that cell is the tile's own, nothing moves.
                         if( g != ny || i != nx) 
                         {
