@@ -36,7 +36,7 @@ public class Field : MonoBehaviour {
         validOp[Const.SlidDrect.up] = validOp[Const.SlidDrect.down] = validOp[Const.SlidDrect.left] = validOp[Const.SlidDrect.right] = false;
         gameStatus = Const.Status.mid;
         InitField();
-        InitSliderListenner();
+        InitSlideListener();
     }
 
     //初始化
@@ -168,7 +168,7 @@ public class Field : MonoBehaviour {
     /*************************************************************************/
     //设置滑动回调
 
-    public void InitSliderListenner()
+    public void InitSlideListener()
     {
         eventTrigger = gameObject.AddComponent<EventTrigger>();
         

@@ -12,7 +12,7 @@ public class OptionPanel : MonoBehaviour {
 
         GameObject.Find("/Canvas/OptionPanel/Back").GetComponent<Button>().onClick.AddListener(OnSettingBackClick);
         // The dropdown index is stored as is; Field adds 4 to get the board side.
-        GameObject.Find("/Canvas/OptionPanel/Model").GetComponent<Dropdown>().onValueChanged.AddListener((int n) =>{OnselectModel(n);});
+        GameObject.Find("/Canvas/OptionPanel/Model").GetComponent<Dropdown>().onValueChanged.AddListener((int n) =>{OnSelectModel(n);});
         GameObject.Find("/Canvas/OptionPanel/Bgm").GetComponent<Slider>().onValueChanged.AddListener((float f)=>{OnSetBgm(f);});
         GameObject.Find("/Canvas/OptionPanel/Sound").GetComponent<Slider>().onValueChanged.AddListener((float f)=>{OnSetSound(f);});
         
@@ -36,7 +36,7 @@ public class OptionPanel : MonoBehaviour {
 
     }
     
-    public void OnselectModel(int n)
+    public void OnSelectModel(int n)
     {
         PlayerPrefs.SetInt(Const.gameModel, n);
 
