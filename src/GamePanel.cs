@@ -55,12 +55,12 @@ public class GamePanel : MonoBehaviour {
         {
             for( int j = 0; j < Field.fieldSize; j ++ )
             {
-                Transform Number = Field.grids[i][j].transform.Find("Number(Clone)");
+                Transform number = Field.grids[i][j].transform.Find("Number(Clone)");
                 if( Field.oldNum[i][j] > 0 )
                 {
-                    if( Number != null )
+                    if( number != null )
                     {
-                        Destroy(Number.gameObject);
+                        Destroy(number.gameObject);
                     }
                     Instantiate( GameObject.Find("/Canvas/GamePanel/Field").GetComponent<Field>().prefabsNum , Field.grids[i][j].transform).GetComponent<Number>().SetNumber( Field.oldNum[i][j] );
                     // st must match the rebuilt tiles, because moves and the game-over check read
@@ -69,9 +69,9 @@ public class GamePanel : MonoBehaviour {
                 }
                 else
                 {
-                    if( Number != null)
+                    if( number != null)
                     {
-                        Destroy(Number.gameObject);
+                        Destroy(number.gameObject);
                     }
                     Field.st[i][j] = false;
                 }
