@@ -305,8 +305,8 @@ public class Field : MonoBehaviour {
                     break;
                 }
         }
-        // The outer index i is the column for up/down and the row for left/right; only its start
-        // and end change for left/right.
+        // The outer index i is the column and g the row in every direction; the start, end and
+        // step of i change only for left/right, and those of g only for up/down.
         for (int i = ys; i !=yl; i+=ystep)
         {
             for (int g = xs; g != xl; g+=xstep)
